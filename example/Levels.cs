@@ -53,6 +53,8 @@ namespace Example
         {
             var eventSystem = EventSystem();
             TransitionScreen();
+            // The cursor starts before the GameManager, so its MovePoint is unparented before a tutorial starts combat.
+            GameObject cursorObject = Obj("Cursor", null, 5, 1);
             GameObject manager = Obj("GameManager");
             GameController game = manager.AddComponent<GameController>();
             ActionController actions = manager.AddComponent<ActionController>();
@@ -83,7 +85,6 @@ namespace Example
 
             GameObject pauseMenu = Obj("PauseMenu", active: false);
             GameObject statusScreen = Obj("StatusScreen", active: false);
-            GameObject cursorObject = Obj("Cursor", null, 5, 1);
             CursorController cursor = cursorObject.AddComponent<CursorController>();
             BoxCollider2D cursorBox = cursorObject.AddComponent<BoxCollider2D>();
             cursorBox.isTrigger = true;

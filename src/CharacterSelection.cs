@@ -64,9 +64,9 @@ public class CharacterSelection : MonoBehaviour
     /// </summary>
     public void ResetPick()
     {
-        // The pending "StartCombat" trigger is cleared first so the animator does not replay it
+        // The pending "Start Combat" trigger is cleared first so the animator does not replay it
         // after "Reset".
-        GameObject.Find("PlayerEnemy").GetComponent<Animator>().ResetTrigger("StartCombat");
+        GameObject.Find("PlayerEnemy").GetComponent<Animator>().ResetTrigger("Start Combat");
         GameObject.Find("PlayerEnemy").GetComponent<Animator>().SetTrigger("Reset");
 
         cc.selectMode = true;

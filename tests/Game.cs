@@ -1,6 +1,9 @@
 // Plays the example's scenes with its commands in a folder of its own that has Results/.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using TMPro;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -18,8 +21,19 @@ namespace Tests
             if (deliver != null) File.WriteAllText(Path.Combine(Dir, "Results", "to_deliver.txt"), deliver);
         }
 
+        /// <summary>Picks Nick, Bridget, Brutus and Colt onto the start tiles (1,1), (1,2), (2,1), (2,2).</summary>
+        public const string PickTeam = "press right\npress right\npress right\npress right\npress right\npress right\npress z\npress up\npress z\npress up\npress z\npress up\npress z\n";
+
+        /// <summary>The team picked and started; the cursor stands on Brutus at (2,1).</summary>
+        public const string StartTeam = PickTeam + "click GoButton\n";
+
         /// <summary>What the game printed while running the commands, one a line.</summary>
-        public string Play(string scene, string commands, int seed = 1)
+        public string Play(string scene, string commands, int seed = 1) => Play(scene, new StringReader(commands), seed);
+
+        /// <summary>Commands made as the game goes: the script reads the scene between them.</summary>
+        public string Play(string scene, IEnumerable<string> script, int seed = 1) => Play(scene, new Script(script), seed);
+
+        private string Play(string scene, TextReader commands, int seed)
         {
             string cwd = Directory.GetCurrentDirectory();
             TextWriter console = Console.Out;
@@ -28,7 +42,7 @@ namespace Tests
             {
                 Directory.SetCurrentDirectory(Dir);
                 Console.SetOut(output);
-                Example.Player.Play(scene, new StringReader(commands), seed);
+                Example.Player.Play(scene, commands, seed);
             }
             finally
             {
@@ -44,6 +58,26 @@ namespace Tests
         {
             string path = Path.Combine(Dir, "Results", name);
             return File.Exists(path) ? File.ReadAllText(path) : null;
+        }
+
+        /// <summary>The text of an active object of the scene, null when there is none.</summary>
+        public static string Text(string name) => GameObject.Find(name)?.GetComponent<TMP_Text>()?.text;
+
+        public static UnitController Unit(string name) => GameObject.Find(name).GetComponent<UnitController>();
+
+        private class Script : TextReader
+        {
+            private readonly IEnumerator<string> steps;
+            private readonly Queue<string> lines = new Queue<string>();
+
+            public Script(IEnumerable<string> steps) { this.steps = steps.GetEnumerator(); }
+
+            /// <summary>A step may hold several commands, one a line.</summary>
+            public override string ReadLine()
+            {
+                if (lines.Count == 0 && steps.MoveNext()) foreach (string line in steps.Current.Split('\n')) lines.Enqueue(line);
+                return lines.Count > 0 ? lines.Dequeue() : null;
+            }
         }
 
         /// <summary>The text of the last show, from its heading on.</summary>
