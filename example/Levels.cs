@@ -29,7 +29,7 @@ namespace Example
         public static readonly LevelData Level1 = new LevelData
         {
             turns = 8,
-            grid = new[] { "..........", "......#...", "......#...", "....^.....", "....^^....", "..........", "..........", ".........." },
+            grid = new[] { "..........", "......#...", "......#...", "....^.....", "...#^^....", "..........", "..........", ".........." },
             enemies = new[] { Units.Enemy("Raider", "physical", 4, 1, 14, 6, 1, 0, 1), Units.Enemy("Mystic", "magical", 5, 3, 12, 6, 0, 2, 2) },
         };
 

@@ -369,7 +369,7 @@ public class PopUpSystem : MonoBehaviour
             btn.GetComponent<Button>().interactable = true;
             // Restores colour from syncBtns[2], which is assumed not greyed; if all three were
             // disabled the grey is copied back onto every button.
-            btn.GetComponentInChildren<TextMeshProUGUI>().color = syncBtns[2].GetComponentInChildren<TextMeshProUGUI>().color;
+            btn.GetComponentInChildren<TextMeshProUGUI>(true).color = syncBtns[2].GetComponentInChildren<TextMeshProUGUI>(true).color;
         }
         syncPoint = -1;
         syncMenu.SetActive(false);
