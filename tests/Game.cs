@@ -27,6 +27,9 @@ namespace Tests
         /// <summary>The team picked and started; the cursor stands on Brutus at (2,1).</summary>
         public const string StartTeam = PickTeam + "click GoButton\n";
 
+        /// <summary>Robert (1,1), Doc (1,2), Julia (2,1) and Marcus (2,2) picked and started; the cursor stands on Julia.</summary>
+        public const string StartOthers = "press right\npress right\npress right\npress right\npress right\npress right\npress right\npress z\npress up\npress z\npress up\npress z\npress up\npress z\nclick GoButton\n";
+
         /// <summary>What the game printed while running the commands, one a line.</summary>
         public string Play(string scene, string commands, int seed = 1) => Play(scene, new StringReader(commands), seed);
 
