@@ -160,6 +160,38 @@ namespace Tests
         }
 
         [Fact]
+        public void DidacticTutorialRevealsNextOnceEachStepIsDone()
+        {
+            var game = new Game();
+            var seen = new List<string>();
+            string Next() => GameObject.Find("Next") != null ? "Next" : GameObject.Find("Finish") != null ? "Finish" : "none";
+            IEnumerable<string> Script()
+            {
+                yield return "wait 2\npress x\nclick Next\npress x\n" + Game.StartTeam;
+                seen.Add(Next());
+                yield return "click Next\npress x";
+                seen.Add(Next());
+                yield return "press c\npress c";
+                seen.Add(Next());
+                yield return "click Next\npress x\npress z\nclick Move\npress right\npress z";
+                seen.Add(Next());
+                yield return "click Next\npress x\npress z\nclick Attack\npress z";
+                seen.Add(Next());
+                yield return "click Next\npress x\npress left\npress left\npress z\nclick Wait";
+                seen.Add(Next());
+                yield return "click Next\npress x\npress right\npress up\npress z\nclick Skills\nclick Skills\nclick Skill1\npress z";
+                seen.Add(Next());
+                yield return "click Next\npress x\npress escape\nclick EndTurnButton\nwait 8\npress left\npress down\npress z\nclick Skills\nclick Pair Up\npress d\npress z\nclick Skill1\npress z";
+                seen.Add(Next());
+                yield return "click Next\npress x\npress escape\nclick EndTurnButton\nwait 8\npress up\npress z\nclick Move\npress right\npress right\npress z\npress down\npress z\nclick Skills\nclick Chain\nclick ChainUnit1\nclick ChainUnit2\nclick ExecuteButton";
+                seen.Add(Next());
+            }
+            string output = game.Play("TutorialDid", Script());
+            Assert.Equal(new[] { "Next", "none", "Next", "Next", "Next", "Next", "Next", "Next", "Finish" }, seen);
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
         public void GuidedTutorialShowsNextOnClosingEachScreenAndFinishLoadsLevel1()
         {
             var game = new Game();
