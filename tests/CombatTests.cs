@@ -9,11 +9,6 @@ namespace Tests
     /// <summary>Jobs 5-11, 15 and 16 in Level 1 with Nick (1,1), Bridget (1,2), Brutus (2,1) and Colt (2,2) started.</summary>
     public class CombatTests
     {
-        private static string Outline(string unit) => Colour(GameObject.Find(unit).transform.Find("Outline").GetComponent<SpriteRenderer>().color);
-
-        private static string Colour(Color c) => c == Color.red ? "red" : c == Color.black ? "black" : c == Color.grey ? "grey"
-            : c == Color.white ? "white" : c == new Color(104f / 255f, 197f / 255f, 243f / 255f) ? "lightblue" : c.ToString();
-
         private static string Tile() => Game.Text("ElevText") + " " + Game.Text("DefenseText") + " " + Game.Text("MoveCostText");
 
         private static string Floats() => string.Join(",", Engine.SceneObjects.Select(g => g.GetComponent<TextMesh>()).Where(t => t != null).Select(t => t.text));
@@ -27,15 +22,15 @@ namespace Tests
             IEnumerable<string> Script()
             {
                 yield return Game.StartTeam;
-                seen.Add(Outline("Brutus"));
+                seen.Add(Game.Outline("Brutus"));
                 yield return "press right\npress d";
-                seen.Add(GameObject.Find("Cursor").transform.position + " " + Outline("Raider") + " " + Tile());
+                seen.Add(GameObject.Find("Cursor").transform.position + " " + Game.Outline("Raider") + " " + Tile());
                 yield return "press up\npress w";
                 seen.Add(GameObject.Find("Cursor").transform.position + " " + Tile());
                 yield return string.Join("\n", Enumerable.Repeat("press a", 7));
                 seen.Add(GameObject.Find("Cursor").transform.position + " " + Tile());
                 yield return "press right\npress right\npress right\npress s\npress down\npress z\nclick Wait\npress up\npress down";
-                seen.Add(Colour(GameObject.Find("Brutus").GetComponent<SpriteRenderer>().color) + " " + Outline("Brutus"));
+                seen.Add(Game.Colour(GameObject.Find("Brutus").GetComponent<SpriteRenderer>().color) + " " + Game.Outline("Brutus"));
             }
             new Game().Play("Level 1", Script());
             Assert.Equal(new[] { "lightblue", "(4, 1, 0) red 0 0 1", "(4, 3, 0) 1 1 2", "(-1, 3, 0) 0 0 0", "grey black" }, seen);
@@ -149,7 +144,7 @@ namespace Tests
                 yield return "press z";
                 seen.Add(Game.Unit("Mystic").currentHP + " " + Game.Unit("Colt").currentHP + " " + Floats());
                 yield return "wait 3";
-                seen.Add(Floats() + " " + Colour(GameObject.Find("Colt").GetComponent<SpriteRenderer>().color) + " " + GameObject.Find("LeftArrow").transform.position);
+                seen.Add(Floats() + " " + Game.Colour(GameObject.Find("Colt").GetComponent<SpriteRenderer>().color) + " " + GameObject.Find("LeftArrow").transform.position);
             }
             game.Play("Level 1", Script());
             Assert.Equal(new[] { "Ally Damage: 6\nEnemy Damage: 4", "Ally Damage: 5\nEnemy Damage: 5 (4.5, 3, 0)(5.5, 3, 0)", "Ally Damage: 5\nEnemy Damage: 5",
@@ -271,7 +266,7 @@ namespace Tests
             {
                 yield return Game.StartTeam;
                 for (int turn = 0; turn < 8; turn++) yield return "press escape\nclick EndTurnButton\nwait 6";
-                seen.Add(Game.Text("Turns") + " " + Colour(GameObject.Find("TurnsText").GetComponent<TMP_Text>().color) + " " + Game.Text("EndText"));
+                seen.Add(Game.Text("Turns") + " " + Game.Colour(GameObject.Find("TurnsText").GetComponent<TMP_Text>().color) + " " + Game.Text("EndText"));
                 seen.Add((GameObject.Find("RetryButton") != null) + " " + (GameObject.Find("NextButton") == null));
                 yield return "click RetryButton\nwait 1";
             }

@@ -59,19 +59,13 @@ namespace Tests
             IEnumerable<string> Script()
             {
                 yield return Game.StartTeam + "press left\npress up\npress z\nclick Move\npress right\npress right\npress down\npress z\n" + OpenSkills + "click Skill1";
-                seen.Add(Outline("Raider"));
+                seen.Add(Game.Outline("Raider"));
                 yield return "press z";
                 seen.Add(Stats("Raider") + " " + Stats("Bridget") + " " + GameObject.Find("Bridget").transform.Find("Area").gameObject.activeSelf + " " + Floats());
             }
             game.Play("Level 1", Script());
             Assert.Equal(new[] { "red", "Raider HP 8 MP 0 Atk 6 Mag 0 Def 1 Res 0 Mov 3 moves 1 actions 1 Bridget HP 22 MP 3 Atk 7 Mag 0 Def 4 Res 2 Mov 3 moves 0 actions 0 True Raider-6,Bridget-3" }, seen);
             Assert.EndsWith("Bridget on Turn 1: Cleave\n", game.Deliver);
-        }
-
-        private static string Outline(string unit)
-        {
-            Color c = GameObject.Find(unit).transform.Find("Outline").GetComponent<SpriteRenderer>().color;
-            return c == Color.red ? "red" : c == Color.black ? "black" : c.ToString();
         }
 
         [Fact]

@@ -265,6 +265,13 @@ namespace Tests
         }
 
         [Fact]
+        public void PauseMenuQuitEndsTheProgram()
+        {
+            string output = new Game().Play("Level 1", "press escape\nclick QuitButton\nshow\n");
+            Assert.DoesNotContain("==", output);
+        }
+
+        [Fact]
         public void PauseMenuResumesRetriesAndGoesBack()
         {
             var game = new Game();
