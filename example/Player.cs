@@ -80,6 +80,10 @@ namespace Example
         {
             var live = Engine.SceneObjects.Where(g => g.activeInHierarchy).ToList();
             Console.WriteLine("== " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " at " + Time.timeSinceLevelLoad.ToString("0.00", CultureInfo.InvariantCulture) + " s");
+            TileMap map = live.Select(g => g.GetComponent<TileMap>()).FirstOrDefault(m => m != null);
+            // The map a row a line from the top: '.' ground, '^' ground with defense and elevation, '#' wall.
+            for (int y = (map?.mapSizeY ?? 0) - 1; y >= 0; y--)
+                Console.WriteLine("Map " + string.Concat(Enumerable.Range(0, map.mapSizeX).Select(x => map.getMoveCost(x, y) >= 8 ? '#' : map.getElevation(x, y) > 0 ? '^' : '.')));
             GameObject cursor = live.FirstOrDefault(g => g.name == "Cursor");
             if (cursor != null) Console.WriteLine("Cursor " + Tile(cursor));
             foreach (GameObject g in live)
