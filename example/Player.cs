@@ -107,7 +107,8 @@ namespace Example
 
         private static string Tile(GameObject g) => "(" + g.transform.position.x + ", " + g.transform.position.y + ")";
 
-        private static string Name(Color c)
+        /// <summary>The name show prints for a colour; the tests read colours with it too.</summary>
+        public static string Name(Color c)
         {
             if (c == Color.white) return "white";
             if (c == Color.grey) return "grey";

@@ -123,7 +123,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get => owner; internal set => owner = value; }
         public Transform transform => owner.transform;
-        public string tag { get => owner.tag; set => owner.tag = value; }
         public override string name { get => owner.name; set => owner.name = value; }
 
         public T GetComponent<T>() => owner.GetComponent<T>();
@@ -150,7 +149,7 @@ namespace UnityEngine
         public static T CreateInstance<T>() where T : ScriptableObject, new() => new T();
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] private Transform parentTransform;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
@@ -172,8 +171,6 @@ namespace UnityEngine
 
         public Transform parent { get => parentTransform; set => SetParent(value); }
 
-        public int childCount => children.Count;
-
         /// <summary>Keeps the world position.</summary>
         public void SetParent(Transform newParent)
         {
@@ -190,7 +187,5 @@ namespace UnityEngine
         public Transform Find(string childName) => children.FirstOrDefault(c => c.gameObject.name == childName);
 
         public void Rotate(Vector3 euler) => rotation = rotation * Quaternion.Euler(euler.x, euler.y, euler.z);
-
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 }

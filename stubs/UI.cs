@@ -33,9 +33,7 @@ namespace UnityEngine.EventSystems
         /// <summary>The event system of the loaded scene.</summary>
         public static EventSystem current => Engine.Live().Select(g => g.GetComponent<EventSystem>()).FirstOrDefault(e => e != null);
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+        public void SetSelectedGameObject(GameObject selected) { }
     }
 }
 
@@ -55,13 +53,12 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        private float min, max = 1, current;
+        private float max = 1, current;
 
-        public float minValue { get => min; set { min = value; this.value = current; } }
         public float maxValue { get => max; set { max = value; this.value = current; } }
 
-        /// <summary>Kept within minValue..maxValue.</summary>
-        public float value { get => current; set => current = value < min ? min : value > max ? max : value; }
+        /// <summary>Kept within 0..maxValue.</summary>
+        public float value { get => current; set => current = value < 0 ? 0 : value > max ? max : value; }
     }
 
     public class Image : Behaviour

@@ -30,7 +30,7 @@ namespace Tests
                 yield return string.Join("\n", Enumerable.Repeat("press a", 7));
                 seen.Add(GameObject.Find("Cursor").transform.position + " " + Tile());
                 yield return "press right\npress right\npress right\npress s\npress down\npress z\nclick Wait\npress up\npress down";
-                seen.Add(Game.Colour(GameObject.Find("Brutus").GetComponent<SpriteRenderer>().color) + " " + Game.Outline("Brutus"));
+                seen.Add(Example.Player.Name(GameObject.Find("Brutus").GetComponent<SpriteRenderer>().color) + " " + Game.Outline("Brutus"));
             }
             new Game().Play("Level 1", Script());
             Assert.Equal(new[] { "lightblue", "(4, 1, 0) red 0 0 1", "(4, 3, 0) 1 1 2", "(-1, 3, 0) 0 0 0", "grey black" }, seen);
@@ -144,7 +144,7 @@ namespace Tests
                 yield return "press z";
                 seen.Add(Game.Unit("Mystic").currentHP + " " + Game.Unit("Colt").currentHP + " " + Floats());
                 yield return "wait 3";
-                seen.Add(Floats() + " " + Game.Colour(GameObject.Find("Colt").GetComponent<SpriteRenderer>().color) + " " + GameObject.Find("LeftArrow").transform.position);
+                seen.Add(Floats() + " " + Example.Player.Name(GameObject.Find("Colt").GetComponent<SpriteRenderer>().color) + " " + GameObject.Find("LeftArrow").transform.position);
             }
             game.Play("Level 1", Script());
             Assert.Equal(new[] { "Ally Damage: 6\nEnemy Damage: 4", "Ally Damage: 5\nEnemy Damage: 5 (4.5, 3, 0)(5.5, 3, 0)", "Ally Damage: 5\nEnemy Damage: 5",
@@ -266,7 +266,7 @@ namespace Tests
             {
                 yield return Game.StartTeam;
                 for (int turn = 0; turn < 8; turn++) yield return "press escape\nclick EndTurnButton\nwait 6";
-                seen.Add(Game.Text("Turns") + " " + Game.Colour(GameObject.Find("TurnsText").GetComponent<TMP_Text>().color) + " " + Game.Text("EndText"));
+                seen.Add(Game.Text("Turns") + " " + Example.Player.Name(GameObject.Find("TurnsText").GetComponent<TMP_Text>().color) + " " + Game.Text("EndText"));
                 seen.Add((GameObject.Find("RetryButton") != null) + " " + (GameObject.Find("NextButton") == null));
                 yield return "click RetryButton\nwait 1";
             }

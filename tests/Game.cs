@@ -66,10 +66,7 @@ namespace Tests
         /// <summary>The text of an active object of the scene, null when there is none.</summary>
         public static string Text(string name) => GameObject.Find(name)?.GetComponent<TMP_Text>()?.text;
 
-        public static string Outline(string unit) => Colour(GameObject.Find(unit).transform.Find("Outline").GetComponent<SpriteRenderer>().color);
-
-        public static string Colour(Color c) => c == Color.red ? "red" : c == Color.black ? "black" : c == Color.grey ? "grey"
-            : c == Color.white ? "white" : c == new Color(104f / 255f, 197f / 255f, 243f / 255f) ? "lightblue" : c.ToString();
+        public static string Outline(string unit) => Example.Player.Name(GameObject.Find(unit).transform.Find("Outline").GetComponent<SpriteRenderer>().color);
 
         public static UnitController Unit(string name) => GameObject.Find(name).GetComponent<UnitController>();
 

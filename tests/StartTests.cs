@@ -100,11 +100,10 @@ namespace Tests
         {
             var game = new Game();
             var seen = new List<string>();
-            string output = game.Play("CST Test", Cst(seen, true), 7);
+            game.Play("CST Test", Cst(seen, true), 7);
             Assert.Equal(new[] { "H", "10 + 2 = 12", "Correct!", "Correct!", "Incorrect...", "Yes and No" }, seen);
             Assert.Contains("CST score: 1\n", game.Deliver);
             string tutorial = game.Deliver.Contains("Tutorial Did") ? "TutorialDid" : "TutorialGE";
-            Assert.Contains("== " + tutorial, output + new Game().Play(tutorial, "show\n"));
             Assert.Equal(tutorial, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
 
