@@ -170,7 +170,8 @@ namespace Example
             Text("Skills", statusScreen, "");
 
             GameObject pickUnit = Text("PickUnit", null, "Pick your units");
-            GameObject go = Button("GoButton", null, selection.StartCombat, 12, 7, false, "Go!");
+            // Go stands in PickUnit, which combat hides and a reset shows again.
+            GameObject go = Button("GoButton", pickUnit, selection.StartCombat, 12, 7, false, "Go!");
             Hitbox(go);
 
             game.playerTurn = true;

@@ -70,7 +70,7 @@ public class ButtonManager : MonoBehaviour
             if (this.gameObject.activeSelf)
             {
                 Debug.Log("Exit");
-                this.gameObject.GetComponentInParent<UnityEngine.UI.Image>().color = Color.black;
+                this.gameObject.GetComponentInParent<UnityEngine.UI.Image>(true).color = Color.black;
                 cursorOn = false;
             }
         }

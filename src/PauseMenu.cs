@@ -13,9 +13,9 @@ public class PauseMenu : MonoBehaviour
 
     public void BackMenu()
     {
-        // Each line of tries.txt counts as one attempt; ReadAllLines throws if the file is
-        // missing.
-        string[] lines = File.ReadAllLines(@"Results/tries.txt");
+        // Each line of tries.txt counts as one attempt; with no file (a tutorial), none are
+        // counted.
+        string[] lines = File.Exists(@"Results/tries.txt") ? File.ReadAllLines(@"Results/tries.txt") : new string[0];
         System.IO.StreamWriter file = new System.IO.StreamWriter(@"Results/to_deliver.txt", true);
         file.WriteLine(Time.timeSinceLevelLoad.ToString());
         file.WriteLine("Tries: " + lines.Length.ToString());

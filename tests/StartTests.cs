@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -139,20 +140,22 @@ namespace Tests
                 seen.Add(Game.Text("Page2") + " " + Game.Text("Pages"));
                 yield return "press x";
                 seen.Add((GameObject.Find("Review") != null) + " " + (GameObject.Find("Next") != null));
-                yield return "click Review";
+                // z on the buttons' hitboxes: Review at (10, 7), Next at (10, 6).
+                yield return string.Join("\n", Enumerable.Repeat("press right", 8).Concat(Enumerable.Repeat("press up", 6))) + "\npress z";
                 seen.Add(Game.Text("Pages"));
-                yield return "press z\npress z\npress z\npress z";
-                yield return "click Next";
+                yield return "press z\npress z\npress z";
+                yield return "press down\npress z";
                 yield return "press z\npress z";
                 seen.Add(GameObject.Find("Next") == null ? "no Next before the team" : "Next");
                 yield return Game.StartTeam.TrimEnd();
                 seen.Add(GameObject.Find("Next") != null ? "Next" : "no Next");
-                yield return "press r";
-                seen.Add(Game.Text("TeamSelect") + " " + GameObject.FindGameObjectsWithTag("Unit").Length);
+                yield return "press r\npress z";
+                seen.Add(Game.Text("TeamSelect") + " " + GameObject.FindGameObjectsWithTag("Unit").Length + " " + (GameObject.Find("Next") != null));
             }
-            game.Play("TutorialDid", Script());
+            string output = game.Play("TutorialDid", Script());
             Assert.Equal(new[] { "--", "Welcome, commander. 1/3", "Move the cursor with the arrows or w/a/s/d. 2/3", "True True", "1/3",
-                "no Next before the team", "Next", "Select your Team: 4/4 8" }, seen);
+                "no Next before the team", "Next", "Select your Team: 4/4 8 True" }, seen);
+            Assert.DoesNotContain("Exception", output);
             Animator banner = GameObject.Find("PlayerEnemy").GetComponent<Animator>();
             Assert.Contains("Reset", banner.triggers);
             Assert.DoesNotContain("Start Combat", banner.triggers);
@@ -245,11 +248,14 @@ namespace Tests
                 yield return "press down\npress down\npress z\npress left\npress z";
                 seen.Add("Bridget at " + GameObject.Find("Bridget").transform.position + ", Colt at " + GameObject.Find("Colt").transform.position);
                 yield return "click GoButton";
+                seen.Add("Go " + (GameObject.Find("GoButton") != null));
+                yield return "click GoButton";
             }
             string output = game.Play("Level 1", Script());
             Assert.Equal(new[] { "Select your Team: 0/4", "Select your Team: 1/4 Nick at (1, 1, 0)", "Select your Team: 4/4 True",
-                "Select your Team: 3/4 Colt at (11, 4, 0)", "HP: 16/16", "Bridget at (2, 2, 0), Colt at (1, 2, 0)" }, seen);
+                "Select your Team: 3/4 Colt at (11, 4, 0)", "HP: 16/16", "Bridget at (2, 2, 0), Colt at (1, 2, 0)", "Go False" }, seen);
             Assert.Contains("Units: Nick, Bridget, Brutus, Colt\n", game.Deliver);
+            Assert.Equal(2, game.Deliver.Split("Units:").Length);
             Assert.Equal(4, GameObject.FindGameObjectsWithTag("Unit").Length);
             Assert.Equal("Player Turn!", GameObject.Find("PlayerEnemy").GetComponentInChildren<TMPro.TMP_Text>().text);
             Assert.Equal(Color.white, GameObject.Find("Tile11").GetComponent<SpriteRenderer>().color);
@@ -268,6 +274,27 @@ namespace Tests
         {
             string output = new Game().Play("Level 1", "press escape\nclick QuitButton\nshow\n");
             Assert.DoesNotContain("==", output);
+        }
+
+        [Fact]
+        public void PauseMenuGoesBackFromATutorialWithNoTries()
+        {
+            var game = new Game();
+            string output = game.Play("TutorialGE", "wait 2\npress x\npress escape\nclick BackButton\nwait 1\nshow\n");
+            Assert.StartsWith("== TitleScreen", Game.LastShow(output));
+            Assert.EndsWith("\nTries: 0\n", game.Deliver);
+        }
+
+        [Fact]
+        public void PauseMenuWaitsUntilNoUnitIsSelected()
+        {
+            string output = new Game().Play("Level 1", Game.StartTeam + "press z\nclick Move\npress escape\nshow\n" +
+                "press x\npress x\npress escape\nclick EndTurnButton\nwait 8\npress z\nshow\n");
+            string[] shows = output.Split("== ");
+            Assert.DoesNotContain("ResumeButton", shows[1]);
+            Assert.Contains("Player time!", shows[1]);
+            Assert.Contains("Button Move\n", shows[2]);
+            Assert.DoesNotContain("Exception", output);
         }
 
         [Fact]
