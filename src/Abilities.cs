@@ -126,9 +126,7 @@ public class SummonBeast : Ability
         unit.currentMP -= manaCost;
         unit.updateHPMP();
         GameObject.Find("GameManager").GetComponent<GameController>().numUnits++;
-        // The summon is looked up by name, so an earlier Beast still in the scene may be the one
-        // buffed.
-        UnitController summon = GameObject.Find("Beast").GetComponent<UnitController>();
+        UnitController summon = be.GetComponent<UnitController>();
         // Era bonuses are permanent stat raises with no boost entry.
         switch (timeline)
         {

@@ -125,11 +125,12 @@ public class ActionController : MonoBehaviour
                         // The tutorial only advances when the player finishes the step its current
                         // screen asks for: screen 3 moves, 4 attacks, 5 waits, 6 uses a skill, 8
                         // chains.
-                        if(GetComponent<GameController>().didactic && GetComponent<TutorialController>().tutorialScreen == 3){
+                        // A tile out of range moves nothing and leaves hasMoved as it was.
+                        if(GetComponent<GameController>().didactic && GetComponent<TutorialController>().tutorialScreen == 3 && selected.GetComponent<UnitController>().hasMoved <= 0){
                             GetComponent<TutorialController>().RevealNext();
                         }
-                        // This break is reached only after a valid move. A refused or ignored
-                        // input falls through to the outer break and leaves act at 1.
+                        // This break is reached for any free tile, in range or not. A tile under a
+                        // unit or an ignored input falls through to the outer break and leaves act at 1.
                         break;
                     }
                 }

@@ -76,6 +76,7 @@ public class CharacterSelection : MonoBehaviour
         pickUnit.SetActive(true);
 
         chosenAllies.Clear();        
+        GameObject.Find("TeamSelect").GetComponent<TextMeshProUGUI>().text = "Select your Team: " + chosenAllies.Count.ToString() + "/4";
         // Re-enables this component so Update again drives the start button; StartCombat turned it
         // off.
         enabled = true;

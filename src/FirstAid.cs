@@ -9,6 +9,7 @@ public class FirstAid : Ability
         // Only targets[0] is used; the caller must pass at least one target with a UnitController,
         // or this throws.
         UnitController temp = targets[0].GetComponent<UnitController>();
+        float hpBefore = temp.currentHP;
         //Heals allied unit for magic attack + 4
         temp.currentHP += selected.GetComponent<UnitController>().mAttack + 4;
 
@@ -70,9 +71,8 @@ public class FirstAid : Ability
         selected.GetComponent<UnitController>().updateHPMP();
 
         floatText.GetComponent<TextMesh>().color = Color.green;
-        // Shows mAttack read after any boost, not the amount actually restored: the heal adds 4
-        // more and may be clamped.
-        floatText.GetComponent<TextMesh>().text = "+" + selected.GetComponent<UnitController>().mAttack.ToString();
+        // Shows the amount actually restored, after the clamp.
+        floatText.GetComponent<TextMesh>().text = "+" + (temp.currentHP - hpBefore).ToString();
         Instantiate(floatText, targets[0].transform.position, Quaternion.identity, targets[0].transform);
    
         // Requires an object named "TransitionScreen" with an AudioSource and TransitionLoader in

@@ -158,13 +158,13 @@ namespace Tests
                 Game.Unit("Robert").currentHP = 8;
                 Game.Unit("Doc").currentHP = 15;
                 yield return OpenSkills + "click Skill1\npress z";
-                seen.Add(Stats("Robert") + " " + Stats("Julia"));
+                seen.Add(Stats("Robert") + " " + Stats("Julia") + " " + Floats());
                 yield return "press escape\nclick EndTurnButton\nwait 6\npress z\nclick Skills\nclick Skills\nclick Skill1\npress d\npress z";
-                seen.Add(Stats("Doc"));
+                seen.Add(Stats("Doc") + " " + Floats());
             }
             new Game().Play("Level 1", Script());
-            Assert.Equal(new[] { "Robert HP 17 MP 6 Atk 5 Mag 1 Def 4 Res 3 Mov 3 moves 1 actions 1 Julia HP 16 MP 6 Atk 1 Mag 5 Def 2 Res 4 Mov 4 moves 1 actions 0",
-                "Doc HP 16 MP 8 Atk 1 Mag 5 Def 2 Res 4 Mov 4 moves 1 actions 1" }, seen);
+            Assert.Equal(new[] { "Robert HP 17 MP 6 Atk 5 Mag 1 Def 4 Res 3 Mov 3 moves 1 actions 1 Julia HP 16 MP 6 Atk 1 Mag 5 Def 2 Res 4 Mov 4 moves 1 actions 0 Julia-2,Robert+9",
+                "Doc HP 16 MP 8 Atk 1 Mag 5 Def 2 Res 4 Mov 4 moves 1 actions 1 Julia-2,Doc+1" }, seen);
         }
 
         [Fact]
@@ -214,13 +214,17 @@ namespace Tests
             var seen = new List<string>();
             IEnumerable<string> Script()
             {
-                yield return Game.StartTeam + "press z\nclick Skills\nclick Pair Up";
+                yield return Game.StartTeam.TrimEnd();
+                // A Beast already on the map, away from the fight.
+                Object.Instantiate(Game.Unit("Brutus").actives.OfType<SummonBeast>().First().beast, new Vector3(8, 7, 0), Quaternion.identity).name = "Beast";
+                yield return "press z\nclick Skills\nclick Pair Up";
                 seen.Add(GameObject.Find("Cursor").transform.position.ToString());
                 yield return "press d\npress z\nclick Skill1\npress z";
-                seen.Add(Stats("Beast") + " " + Stats("Bridget") + " " + Stats("Nick"));
+                seen.Add(string.Join(" ", GameObject.FindGameObjectsWithTag("Unit").Where(g => g.name == "Beast").Select(g => g.transform.position + " Mag " + g.GetComponent<UnitController>().mAttack))
+                    + " " + Stats("Bridget") + " " + Stats("Nick"));
             }
             game.Play("Level 1", Script());
-            Assert.Equal(new[] { "(1, 1, 0)", "Beast HP 12 MP 0 Atk 5 Mag 3 Def 1 Res 0 Mov 4 moves 1 actions 1 Bridget HP 22 MP 6 Atk 7 Mag 0 Def 4 Res 2 Mov 3 moves 1 actions 0 "
+            Assert.Equal(new[] { "(1, 1, 0)", "(8, 7, 0) Mag 0 (1, 0, 0) Mag 3 Bridget HP 22 MP 6 Atk 7 Mag 0 Def 4 Res 2 Mov 3 moves 1 actions 0 "
                 + "Nick HP 20 MP 8 Atk 6 Mag 1 Def 3 Res 2 Mov 4 moves 1 actions 1" }, seen);
             Assert.EndsWith("Brutus on Turn 1: Summon Beast\nWith Pair Up: medieval\n", game.Deliver);
         }

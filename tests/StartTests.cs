@@ -154,7 +154,7 @@ namespace Tests
             }
             string output = game.Play("TutorialDid", Script());
             Assert.Equal(new[] { "--", "Welcome, commander. 1/3", "Move the cursor with the arrows or w/a/s/d. 2/3", "True True", "1/3",
-                "no Next before the team", "Next", "Select your Team: 4/4 8 True" }, seen);
+                "no Next before the team", "Next", "Select your Team: 0/4 8 True" }, seen);
             Assert.DoesNotContain("Exception", output);
             Animator banner = GameObject.Find("PlayerEnemy").GetComponent<Animator>();
             Assert.Contains("Reset", banner.triggers);
@@ -175,7 +175,9 @@ namespace Tests
                 seen.Add(Next());
                 yield return "press c\npress c";
                 seen.Add(Next());
-                yield return "click Next\npress x\npress z\nclick Move\npress right\npress z";
+                yield return "click Next\npress x\npress z\nclick Move\npress right\npress right\npress right\npress right\npress z";
+                seen.Add(Next() + " " + GameObject.Find("Brutus").transform.position);
+                yield return "press left\npress left\npress left\npress left\npress z\nclick Move\npress right\npress z";
                 seen.Add(Next());
                 yield return "click Next\npress x\npress z\nclick Attack\npress z";
                 seen.Add(Next());
@@ -189,7 +191,7 @@ namespace Tests
                 seen.Add(Next());
             }
             string output = game.Play("TutorialDid", Script());
-            Assert.Equal(new[] { "Next", "none", "Next", "Next", "Next", "Next", "Next", "Next", "Finish" }, seen);
+            Assert.Equal(new[] { "Next", "none", "Next", "none (2, 1, 0)", "Next", "Next", "Next", "Next", "Next", "Finish" }, seen);
             Assert.DoesNotContain("Exception", output);
         }
 
