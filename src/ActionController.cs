@@ -129,8 +129,9 @@ public class ActionController : MonoBehaviour
                         if(GetComponent<GameController>().didactic && GetComponent<TutorialController>().tutorialScreen == 3 && selected.GetComponent<UnitController>().hasMoved <= 0){
                             GetComponent<TutorialController>().RevealNext();
                         }
-                        // This break is reached for any free tile, in range or not. A tile under a
-                        // unit or an ignored input falls through to the outer break and leaves act at 1.
+                        // This break is reached for any free tile, in range or not. A tile under
+                        // a unit or an ignored input falls through to the outer break and leaves
+                        // act at 1.
                         break;
                     }
                 }

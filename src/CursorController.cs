@@ -64,7 +64,8 @@ public class CursorController : MonoBehaviour
     void Update()
     {
         // Opening the pause menu sets menuAct, which stops movement and the undo handling below
-        // until the menu closes. It opens only while no unit is selected, so no unit menu or action is pending.
+        // until the menu closes. It opens only while no unit is selected, so no unit menu or
+        // action is pending.
         if (Input.GetKeyDown(KeyCode.Escape) && !pauseMenu.activeSelf && selected == null)
         {
             pauseMenu.SetActive(true);
