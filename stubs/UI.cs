@@ -2,7 +2,6 @@
 // UnityEngine.Events), made for this project: not Unity's code.
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
 {
@@ -33,6 +32,7 @@ namespace UnityEngine.EventSystems
         /// <summary>The event system of the loaded scene.</summary>
         public static EventSystem current => Engine.Live().Select(g => g.GetComponent<EventSystem>()).FirstOrDefault(e => e != null);
 
+        /// <summary>Selection is not kept: nothing reads it back.</summary>
         public void SetSelectedGameObject(GameObject selected) { }
     }
 }
@@ -43,7 +43,8 @@ namespace UnityEngine.UI
     {
         public bool interactable = true;
 
-        public void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
+        /// <summary>Selection is not kept, as with EventSystem.SetSelectedGameObject.</summary>
+        public void Select() { }
     }
 
     public class Button : Selectable
