@@ -167,6 +167,7 @@ public class CoverFire : Ability
         target.currentHP -= Mathf.Max(0, Mathf.Round((unit.damage * 0.6f) * ((10 + elevA - elevB) / 10) - target.defense - bonusB));
         str += Mathf.Max(0, Mathf.Round((unit.damage * 0.6f) * ((10 + elevA - elevB) / 10) - target.defense - bonusB)).ToString() + "\n";
         unit.target = targets[0].transform.position;
+        unit.projectile.transform.position = selected.transform.position;
         unit.projectile.SetActive(true);
         target.attack -= 3;
         target.boostStat.Add("attack");

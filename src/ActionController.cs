@@ -403,7 +403,7 @@ public class ActionController : MonoBehaviour
                         // of the partner's actions.
                         if(alliesAval.Count > 0){
                             alliesAval[selectedAlly].GetComponent<UnitController>().hasActed -= 1;
-                            if (alliesAval[selectedAlly].GetComponent<UnitController>().hasMoved <= 0) {
+                            if (alliesAval[selectedAlly].GetComponent<UnitController>().hasMoved <= 0 && alliesAval[selectedAlly].GetComponent<UnitController>().hasActed <= 0) {
                                 color = alliesAval[selectedAlly].GetComponent<SpriteRenderer>();
                                 color.color = Color.grey;
                                 color = alliesAval[selectedAlly].transform.Find("Outline").GetComponent<SpriteRenderer>();
@@ -564,7 +564,7 @@ public class ActionController : MonoBehaviour
                         skillScript.UseSkill((int)selectedSkill[selectedSkill.Length - 1] - 48, new GameObject[1] { enemiesAval[selectedEnemy]}, pairTimeline);
                         if(alliesAval.Count > 0){
                             alliesAval[selectedAlly].GetComponent<UnitController>().hasActed -= 1;
-                            if (alliesAval[selectedAlly].GetComponent<UnitController>().hasMoved <= 0) {
+                            if (alliesAval[selectedAlly].GetComponent<UnitController>().hasMoved <= 0 && alliesAval[selectedAlly].GetComponent<UnitController>().hasActed <= 0) {
                                 color = alliesAval[selectedAlly].GetComponent<SpriteRenderer>();
                                 color.color = Color.grey;
                                 color = alliesAval[selectedAlly].transform.Find("Outline").GetComponent<SpriteRenderer>();
@@ -615,7 +615,7 @@ public class ActionController : MonoBehaviour
                         skillScript.UseSkill((int)selectedSkill[selectedSkill.Length - 1] - 48, enemiesAval.ToArray(), pairTimeline);
                         if(alliesAval.Count > 0){
                             alliesAval[selectedAlly].GetComponent<UnitController>().hasActed -= 1;
-                            if (alliesAval[selectedAlly].GetComponent<UnitController>().hasMoved <= 0) {
+                            if (alliesAval[selectedAlly].GetComponent<UnitController>().hasMoved <= 0 && alliesAval[selectedAlly].GetComponent<UnitController>().hasActed <= 0) {
                                 color = alliesAval[selectedAlly].GetComponent<SpriteRenderer>();
                                 color.color = Color.grey;
                                 color = alliesAval[selectedAlly].transform.Find("Outline").GetComponent<SpriteRenderer>();
@@ -688,7 +688,7 @@ public class ActionController : MonoBehaviour
                         skillScript.UseSkill((int)selectedSkill[selectedSkill.Length - 1] - 48, new GameObject[1] { enemiesAval[selectedEnemy]}, pairTimeline);
                         if(alliesAval.Count > 0){
                             alliesAval[selectedAlly].GetComponent<UnitController>().hasActed -= 1;
-                            if (alliesAval[selectedAlly].GetComponent<UnitController>().hasMoved <= 0) {
+                            if (alliesAval[selectedAlly].GetComponent<UnitController>().hasMoved <= 0 && alliesAval[selectedAlly].GetComponent<UnitController>().hasActed <= 0) {
                                 color = alliesAval[selectedAlly].GetComponent<SpriteRenderer>();
                                 color.color = Color.grey;
                                 color = alliesAval[selectedAlly].transform.Find("Outline").GetComponent<SpriteRenderer>();
@@ -795,6 +795,7 @@ public class ActionController : MonoBehaviour
                         cc.updateCursor(selected.transform.position);
                         cc.cleanSelected();
                         alliesAval.Clear();
+                        selectedAlly = -1;
                         GameObject.Find("LeftArrow").transform.position = new Vector3(-1000, 0, 0);
                         GameObject.Find("RightArrow").transform.position = new Vector3(-1000, 0, 0);
                     }else if(Input.GetKeyDown("a")|| Input.GetKeyDown(KeyCode.LeftArrow)){
@@ -1052,7 +1053,7 @@ public class ActionController : MonoBehaviour
     //Chain
     public void Chain() {
         // Chain starts the member list with the lead unit. The "-2" shown here matches the 2 MP
-        // taken in SyncGo.
+        // taken in SyncAction.
         syncScript.SyncAction();
         syncAllies = new List<GameObject>();
         GameObject selected = cc.getSelected();

@@ -128,6 +128,10 @@ public class CSTScript : MonoBehaviour
                         // Message 4 moves on to 5 here. Messages 2 and 3 move on through
                         // coroutines.
                         currentMsg++;
+                        currentPage = 1;
+                        messages[currentMsg].SetActive(true);
+                        messages[currentMsg].transform.Find("Panel").Find("Arrow").gameObject.SetActive(true);
+                        messages[currentMsg].transform.Find("Panel").Find("Page" + currentPage).gameObject.SetActive(true);
                     }
 
                 }

@@ -89,6 +89,7 @@ public class MagicMissile : Ability
     {
         // Always uses the projectile of the object named "Marcus", whoever the caster is.
         GameObject tempAnimation = GameObject.Find("Marcus").GetComponent<UnitController>().projectile;
+        tempAnimation.transform.position = GameObject.Find("Marcus").transform.position;
         tempAnimation.SetActive(true);
         tempAnimation.transform.localScale = new Vector3(0.75f, 0.75f, 1f); 
 

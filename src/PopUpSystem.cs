@@ -47,6 +47,7 @@ public class PopUpSystem : MonoBehaviour
         {
             GameObject p = GameObject.Find("Pointer");
             bool waitForInput = false;
+            int start = point;
             if (Input.GetKeyDown("w") || Input.GetKeyDown(KeyCode.UpArrow))
             {
                 // Steps past non-interactable buttons until an enabled one is found or the top is
@@ -64,7 +65,7 @@ public class PopUpSystem : MonoBehaviour
                         }
                         else if (point == 3)
                         {
-                            point--;
+                            point = start;
                             waitForInput = true;
                         }
                     }
@@ -89,7 +90,7 @@ public class PopUpSystem : MonoBehaviour
                         }
                         else if (point == 0)
                         {
-                            point++;
+                            point = start;
                             waitForInput = true;
                         }
                     }
@@ -106,6 +107,7 @@ public class PopUpSystem : MonoBehaviour
         {
             GameObject p = GameObject.Find("Pointer");
             bool waitForInput = false;
+            int start = syncPoint;
             if (Input.GetKeyDown("w") || Input.GetKeyDown(KeyCode.UpArrow))
             {
                 while (!waitForInput)
@@ -121,7 +123,7 @@ public class PopUpSystem : MonoBehaviour
                         }
                         else if (syncPoint == 2)
                         {
-                            syncPoint--;
+                            syncPoint = start;
                             waitForInput = true;
                         }
                     }
@@ -146,7 +148,7 @@ public class PopUpSystem : MonoBehaviour
                         }
                         else if (syncPoint == 0)
                         {
-                            syncPoint++;
+                            syncPoint = start;
                             waitForInput = true;
                         }
                     }
@@ -163,6 +165,7 @@ public class PopUpSystem : MonoBehaviour
         {
             GameObject p = GameObject.Find("Pointer");
             bool waitForInput = false;
+            int start = chainPoint;
             if (Input.GetKeyDown("w") || Input.GetKeyDown(KeyCode.UpArrow))
             {
                 // In the chain menu "up" lowers the index, the reverse of the other two menus,
@@ -179,7 +182,7 @@ public class PopUpSystem : MonoBehaviour
                         }
                         else if (chainPoint == 0)
                         {
-                            chainPoint++;
+                            chainPoint = start;
                             waitForInput = true;
                         }
                     }
@@ -206,7 +209,7 @@ public class PopUpSystem : MonoBehaviour
                         }
                         else if (chainPoint + 1 == chainPointMax)
                         {
-                            chainPoint--;
+                            chainPoint = start;
                             waitForInput = true;
                         }
                     }
@@ -242,9 +245,9 @@ public class PopUpSystem : MonoBehaviour
         int actives = checkActive(unit);
         allies = actions.testSync(selected);
         // Skills are shut when the unit has no action left, or when it has no usable ability and
-        // also lacks either a sync partner or 4 MP. && binds tighter than ||, so this reads
-        // hasActed <= 0 || ((no allies || MP < 4) && no actives).
-        if (unit.hasActed <= 0 || (allies.Count == 0 || unit.currentMP < 4) && actives == 0)
+        // also lacks either the two sync partners a chain needs or 4 MP. && binds tighter than ||,
+        // so this reads hasActed <= 0 || ((fewer than two allies || MP < 4) && no actives).
+        if (unit.hasActed <= 0 || (allies.Count <= 1 || unit.currentMP < 4) && actives == 0)
         {
             btns[1].GetComponent<Button>().interactable = false;
             btns[1].GetComponentInChildren<TextMeshProUGUI>().color = Color.grey;
@@ -367,9 +370,8 @@ public class PopUpSystem : MonoBehaviour
         syncAct = false;
         foreach (GameObject btn in syncBtns) {
             btn.GetComponent<Button>().interactable = true;
-            // Restores colour from syncBtns[2], which is assumed not greyed; if all three were
-            // disabled the grey is copied back onto every button.
-            btn.GetComponentInChildren<TextMeshProUGUI>(true).color = syncBtns[2].GetComponentInChildren<TextMeshProUGUI>(true).color;
+            // Restores colour from btns[0], which PopUp never greys.
+            btn.GetComponentInChildren<TextMeshProUGUI>(true).color = btns[0].GetComponentInChildren<TextMeshProUGUI>(true).color;
         }
         syncPoint = -1;
         syncMenu.SetActive(false);
@@ -385,7 +387,7 @@ public class PopUpSystem : MonoBehaviour
         inventoryMenu.SetActive(true);
         currentUnit = unit;
         itemBtns[0].GetComponent<Button>().Select();
-        for (int i = 0; i < skillBtns.Count; i++)
+        for (int i = 0; i < itemBtns.Count; i++)
         {
             if (i >= unit.itemSlots.Count)
             {

@@ -172,7 +172,7 @@ public class TutorialController : MonoBehaviour
         currentPage = 1;
 
         tutorial[tutorialScreen].transform.Find("Panel").Find("Page" + currentPage.ToString()).gameObject.SetActive(true);
-        tutorial[tutorialScreen].transform.Find("Panel").Find("PageRight").gameObject.SetActive(true);
+        tutorial[tutorialScreen].transform.Find("Panel").Find("PageRight").gameObject.SetActive(pages[tutorialScreen] > 1);
         tutorial[tutorialScreen].transform.Find("Panel").Find("Pages").GetComponent<TextMeshProUGUI>().text = currentPage.ToString() + "/" + pages[tutorialScreen].ToString();
         
         if(currentPage == 1)

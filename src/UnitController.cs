@@ -36,6 +36,7 @@ public class UnitController : MonoBehaviour
     public int attacking;
 
     private bool dying;
+    private bool spinning;
 
     [HideInInspector]
     public Vector3 target;
@@ -180,9 +181,8 @@ public class UnitController : MonoBehaviour
             }
         }
 
-        if (area != null && area.activeSelf) {
-            // This starts a new coroutine every frame while the area is active. Each one keeps
-            // running until the area is hidden.
+        if (area != null && area.activeSelf && !spinning) {
+            // One rotation runs at a time; it hides the area when it ends.
             StartCoroutine(rotateArea());
         }
 
@@ -246,6 +246,7 @@ public class UnitController : MonoBehaviour
 
     //'Consumes' the area by rotating clockwise once
     IEnumerator rotateArea() {
+        spinning = true;
 
         //Make the unit white for the animation
         gameObject.GetComponent<SpriteRenderer>().color = Color.white;
@@ -266,6 +267,7 @@ public class UnitController : MonoBehaviour
             yield return null;
         }
         area.SetActive(false);
+        spinning = false;
 
         //Return the unit to grey
         gameObject.GetComponent<SpriteRenderer>().color = Color.grey;
@@ -412,6 +414,7 @@ public class UnitController : MonoBehaviour
         {
             if (projectile != null)
             {
+                projectile.transform.position = transform.position;
                 projectile.SetActive(true);
             } else {
                 // A ranged attack with no projectile moves the whole unit to the target and back.

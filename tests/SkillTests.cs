@@ -89,11 +89,15 @@ namespace Tests
             {
                 yield return Game.StartTeam + "press up\n" + OpenSkills + "click Skill1\npress z";
                 seen.Add(Stats("Raider") + " " + Icons("Raider") + " " + Game.Unit("Colt").target + " " + Floats());
+                // A second shot flies from Colt, not from where the first one landed.
+                yield return "wait 1";
+                Game.Unit("Colt").attackAnimation(new Vector3(5, 3, 0));
+                seen.Add(Game.Unit("Colt").projectile.transform.position.ToString());
                 yield return "press escape\nclick EndTurnButton\nwait 6";
                 seen.Add(Stats("Raider") + " " + Icons("Raider"));
             }
             game.Play("Level 1", Script());
-            Assert.Equal(new[] { "Raider HP 11 MP 0 Atk 3 Mag -3 Def 1 Res 0 Mov 3 moves 1 actions 1 45 (4, 1, 0) Raider-3,Colt-3",
+            Assert.Equal(new[] { "Raider HP 11 MP 0 Atk 3 Mag -3 Def 1 Res 0 Mov 3 moves 1 actions 1 45 (4, 1, 0) Raider-3,Colt-3", "(2, 2, 0)",
                 "Raider HP 11 MP 0 Atk 6 Mag 0 Def 1 Res 0 Mov 3 moves 1 actions 1 " }, seen);
             Assert.Contains("Colt on Turn 1: Cover Fire\n", game.Deliver);
         }
@@ -109,9 +113,12 @@ namespace Tests
                 seen.Add((GameObject.Find("AttackScreen") == null) + " " + GameObject.Find("Cursor").transform.position);
                 yield return "press z";
                 seen.Add(Stats("Raider") + " " + Stats("Marcus") + " " + Game.Unit("Marcus").target);
+                yield return "wait 1";
+                Game.Unit("Marcus").actives.OfType<MagicMissile>().First().shootAnimation(GameObject.Find("Mystic"));
+                seen.Add(Game.Unit("Marcus").projectile.transform.position.ToString());
             }
             game.Play("Level 1", Script());
-            Assert.Equal(new[] { "True (4, 1, 0)", "Raider HP 2 MP 0 Atk 6 Mag 0 Def 1 Res 0 Mov 3 moves 1 actions 1 Marcus HP 15 MP 4 Atk 0 Mag 6 Def 2 Res 4 Mov 3 moves 1 actions 0 (4, 1, 0)" }, seen);
+            Assert.Equal(new[] { "True (4, 1, 0)", "Raider HP 2 MP 0 Atk 6 Mag 0 Def 1 Res 0 Mov 3 moves 1 actions 1 Marcus HP 15 MP 4 Atk 0 Mag 6 Def 2 Res 4 Mov 3 moves 1 actions 0 (4, 1, 0)", "(2, 2, 0)" }, seen);
             Assert.EndsWith("Marcus on Turn 1: Magic Missile\n", game.Deliver);
         }
 
@@ -234,6 +241,33 @@ namespace Tests
         {
             string output = new Game().Play("Level 1", Game.StartTeam + "press z\nclick Move\npress right\npress down\npress z\npress z\nclick Skills\nshow\n");
             Assert.Contains("Button Chain (greyed)\nButton Pair Up (greyed)\nButton Skills\n", Game.LastShow(output));
+            // Brutus has one partner and no skill: nothing in the sync menu could be chosen.
+            IEnumerable<string> Script()
+            {
+                yield return Game.StartTeam.TrimEnd();
+                Game.Unit("Brutus").actives.Clear();
+                yield return "press z\nclick Move\npress right\npress z\npress z\nshow";
+            }
+            Assert.Contains("Button Skills (greyed)\n", Game.LastShow(new Game().Play("Level 1", Script())));
+        }
+
+        [Fact]
+        public void SyncMenuGivesBackTheColourOfWhatItGreyed()
+        {
+            var seen = new List<string>();
+            IEnumerable<string> Script()
+            {
+                yield return Game.StartTeam + "press z\nclick Move\npress right\npress z\npress left\npress left\npress up\npress z\nclick Move\npress right\npress right\npress z\npress down";
+                Game.Unit("Brutus").actives.Clear();
+                yield return "press z\nclick Skills";
+                seen.Add(Example.Player.Name(GameObject.Find("Chain").GetComponentInChildren<TMPro.TMP_Text>().color));
+                yield return "press x\npress z\nclick Skills\nshow";
+                seen.Add(Example.Player.Name(GameObject.Find("Chain").GetComponentInChildren<TMPro.TMP_Text>().color));
+            }
+            string output = new Game().Play("Level 1", Script());
+            Assert.Contains("Button Chain\nButton Pair Up (greyed)\nButton Skills (greyed)\n", Game.LastShow(output));
+            Assert.Equal(seen[0], seen[1]);
+            Assert.NotEqual("grey", seen[0]);
         }
 
         [Fact]

@@ -109,11 +109,26 @@ namespace Tests
         }
 
         [Fact]
-        public void CstScoresNoAnswersAsZero()
+        public void CstScoresNoAnswersAsZeroAndShowsAMessageAfterTheFourth()
         {
             var game = new Game();
-            game.Play("CST Test", Cst(new List<string>(), false), 3);
+            var seen = new List<string>();
+            IEnumerable<string> Script()
+            {
+                // A sixth message, a copy of the fourth, comes before the tutorial.
+                CSTScript cst = GameObject.Find("CST").GetComponent<CSTScript>();
+                GameObject extra = Object.Instantiate(cst.messages[4]);
+                extra.name = "Message5";
+                cst.messages = cst.messages.Append(extra).ToArray();
+                cst.pages = cst.pages.Append(2).ToArray();
+                foreach (string step in Cst(seen, false)) yield return step;
+                seen.Add(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " " + GameObject.Find("Message5")?.transform.Find("Panel").Find("Page1")?.gameObject.activeSelf);
+                yield return "press z\npress z\nwait 1";
+            }
+            game.Play("CST Test", Script(), 3);
             Assert.Contains("CST score: 0\n", game.Deliver);
+            Assert.Equal("CST Test True", seen.Last());
+            Assert.StartsWith("Tutorial", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
 
         [Fact]
