@@ -255,14 +255,15 @@ namespace Tests
         public void SyncMenuGivesBackTheColourOfWhatItGreyed()
         {
             var seen = new List<string>();
+            string Chain() => Example.Player.Name(GameObject.Find("Chain").GetComponentInChildren<TMPro.TMP_Text>().color);
             IEnumerable<string> Script()
             {
                 yield return Game.StartTeam + "press z\nclick Move\npress right\npress z\npress left\npress left\npress up\npress z\nclick Move\npress right\npress right\npress z\npress down";
                 Game.Unit("Brutus").actives.Clear();
                 yield return "press z\nclick Skills";
-                seen.Add(Example.Player.Name(GameObject.Find("Chain").GetComponentInChildren<TMPro.TMP_Text>().color));
+                seen.Add(Chain());
                 yield return "press x\npress z\nclick Skills\nshow";
-                seen.Add(Example.Player.Name(GameObject.Find("Chain").GetComponentInChildren<TMPro.TMP_Text>().color));
+                seen.Add(Chain());
             }
             string output = new Game().Play("Level 1", Script());
             Assert.Contains("Button Chain\nButton Pair Up (greyed)\nButton Skills (greyed)\n", Game.LastShow(output));
