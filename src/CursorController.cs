@@ -162,15 +162,15 @@ public class CursorController : MonoBehaviour
                     // beyond the grid on both sides.
                     if (movePoint.position.x > GameObject.Find("Map").GetComponent<TileMap>().mapSizeX)
                         movePoint.position = new Vector3(GameObject.Find("Map").GetComponent<TileMap>().mapSizeX, movePoint.position.y, movePoint.position.z);
-                    else if (movePoint.position.x < 0f - 1f)
-                        movePoint.position = new Vector3(0.0f - 1f, movePoint.position.y, movePoint.position.z);
+                    else if (movePoint.position.x < -1f)
+                        movePoint.position = new Vector3(-1f, movePoint.position.y, movePoint.position.z);
                 }
                 else
                 {
                     if (movePoint.position.x > 12f) // 12 is current screen border for selection screen
                         movePoint.position = new Vector3(12, movePoint.position.y, movePoint.position.z);
-                    else if (movePoint.position.x < 0f - 1f)
-                        movePoint.position = new Vector3(0.0f - 1f, movePoint.position.y, movePoint.position.z);
+                    else if (movePoint.position.x < -1f)
+                        movePoint.position = new Vector3(-1f, movePoint.position.y, movePoint.position.z);
                 }
                 
             }
@@ -181,19 +181,19 @@ public class CursorController : MonoBehaviour
                 // limit is the fixed 12.
                 if (movePoint.position.y > GameObject.Find("Map").GetComponent<TileMap>().mapSizeY)
                     movePoint.position = new Vector3(movePoint.position.x, GameObject.Find("Map").GetComponent<TileMap>().mapSizeY, movePoint.position.z);
-                else if (movePoint.position.y < 0f - 1f)
-                    movePoint.position = new Vector3(movePoint.position.x, 0f - 1f, movePoint.position.z);
+                else if (movePoint.position.y < -1f)
+                    movePoint.position = new Vector3(movePoint.position.x, -1f, movePoint.position.z);
             }
         }
 
         // Tile stats are read at the cursor's current position, which lags behind the move point
         // while it glides.
-        float db = map.GetComponent<TileMap>().getDefenseBoost(transform.position.x, transform.position.y);
+        float defenseBoost = map.GetComponent<TileMap>().getDefenseBoost(transform.position.x, transform.position.y);
         float elev = map.GetComponent<TileMap>().getElevation(transform.position.x, transform.position.y);
-        float mc = map.GetComponent<TileMap>().getMoveCost(transform.position.x, transform.position.y);
-        GameObject.Find("ElevText").GetComponent<TextMeshProUGUI>().text = (elev).ToString() + "";
-        GameObject.Find("DefenseText").GetComponent<TextMeshProUGUI>().text = (db).ToString() + "";
-        GameObject.Find("MoveCostText").GetComponent<TextMeshProUGUI>().text = (mc).ToString() + "";
+        float moveCost = map.GetComponent<TileMap>().getMoveCost(transform.position.x, transform.position.y);
+        GameObject.Find("ElevText").GetComponent<TextMeshProUGUI>().text = elev.ToString();
+        GameObject.Find("DefenseText").GetComponent<TextMeshProUGUI>().text = defenseBoost.ToString();
+        GameObject.Find("MoveCostText").GetComponent<TextMeshProUGUI>().text = moveCost.ToString();
     }
 
     // Controls how the cursor responds to "z"(select) or "x"(back) if its hovering over a character
