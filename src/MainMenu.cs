@@ -89,14 +89,14 @@ public class MainMenu : MonoBehaviour
         // here.
         if(currentLevel == 1)
         {
-            GameObject.Find("Level2").GetComponent<Button>().interactable = false;;
+            GameObject.Find("Level2").GetComponent<Button>().interactable = false;
             GameObject.Find("Level2").GetComponentInChildren<TMPro.TextMeshProUGUI>().color = Color.grey;
-            GameObject.Find("Level3").GetComponent<Button>().interactable = false;;
+            GameObject.Find("Level3").GetComponent<Button>().interactable = false;
             GameObject.Find("Level3").GetComponentInChildren<TMPro.TextMeshProUGUI>().color = Color.grey;
         }
         else if(currentLevel == 2)
         {
-            GameObject.Find("Level3").GetComponent<Button>().interactable = false;;
+            GameObject.Find("Level3").GetComponent<Button>().interactable = false;
             GameObject.Find("Level3").GetComponentInChildren<TMPro.TextMeshProUGUI>().color = Color.grey;            
         }
     }
