@@ -178,8 +178,8 @@ public class ActionController : MonoBehaviour
                     float defense;
                     float mdefense;
                     // The attacker's damage type picks which enemy defence applies. "magical" uses
-                    // mDefense and every other tag uses defense. Lines 147–151 pick the defence
-                    // for the counterattack the same way.
+                    // mDefense and every other tag uses defense. The second check picks the
+                    // defence for the counterattack the same way.
                     if (ally.dmgTag == "magical"){
                         defense = enemy.mDefense;
                     }else{
@@ -397,7 +397,7 @@ public class ActionController : MonoBehaviour
                         // A buff acts on every unit gathered in enemiesAval, despite the list's
                         // name. Those can be the caster alone or the caster plus the units in
                         // range.
-                        skillScript.UseSkill((int)selectedSkill[selectedSkill.Length - 1] - 48, enemiesAval.ToArray(), pairTimeline);
+                        skillScript.UseSkill(selectedSkill[selectedSkill.Length - 1] - 48, enemiesAval.ToArray(), pairTimeline);
                         // When a pair partner was chosen in act 8, alliesAval holds the candidates
                         // and selectedAlly points at the partner. Using a skill also uses up one
                         // of the partner's actions.
@@ -502,7 +502,7 @@ public class ActionController : MonoBehaviour
                         if (!targetBuff) {
                             // "Magic Missile" is matched by name and gets no damage preview. The
                             // attack setup for it is also started with false in AssistSkill.
-                            if (selected.GetComponent<UnitController>().actives[(int)selectedSkill[selectedSkill.Length - 1] - 48].name != "Magic Missile") {
+                            if (selected.GetComponent<UnitController>().actives[selectedSkill[selectedSkill.Length - 1] - 48].name != "Magic Missile") {
                                 UnitController enemy = enemiesAval[selectedEnemy].GetComponent<UnitController>();
                                 UnitController ally = selected.GetComponent<UnitController>();
                                 TileMap map_script = map.GetComponent<TileMap>();
@@ -539,7 +539,7 @@ public class ActionController : MonoBehaviour
                             GameObject.Find("RightArrow").transform.position = new Vector3(enemiesAval[selectedEnemy].transform.position.x + 0.5f, enemiesAval[selectedEnemy].transform.position.y, enemiesAval[selectedEnemy].transform.position.z);
                         }
                         if (!targetBuff) {
-                            if (selected.GetComponent<UnitController>().actives[(int)selectedSkill[selectedSkill.Length - 1] - 48].name != "Magic Missile") {
+                            if (selected.GetComponent<UnitController>().actives[selectedSkill[selectedSkill.Length - 1] - 48].name != "Magic Missile") {
                                 UnitController enemy = enemiesAval[selectedEnemy].GetComponent<UnitController>();
                                 UnitController ally = selected.GetComponent<UnitController>();
                                 TileMap map_script = map.GetComponent<TileMap>();
@@ -561,7 +561,7 @@ public class ActionController : MonoBehaviour
                     }else if(Input.GetKeyDown("z")|| Input.GetMouseButtonDown(0)) {
                         // A single-target skill receives a one-element array holding only the
                         // target in focus.
-                        skillScript.UseSkill((int)selectedSkill[selectedSkill.Length - 1] - 48, new GameObject[1] { enemiesAval[selectedEnemy]}, pairTimeline);
+                        skillScript.UseSkill(selectedSkill[selectedSkill.Length - 1] - 48, new GameObject[1] { enemiesAval[selectedEnemy]}, pairTimeline);
                         if(alliesAval.Count > 0){
                             alliesAval[selectedAlly].GetComponent<UnitController>().hasActed -= 1;
                             if (alliesAval[selectedAlly].GetComponent<UnitController>().hasMoved <= 0 && alliesAval[selectedAlly].GetComponent<UnitController>().hasActed <= 0) {
@@ -612,7 +612,7 @@ public class ActionController : MonoBehaviour
                     }else if(Input.GetKeyDown("z")|| Input.GetMouseButtonDown(0)){
                         // An area skill hits every unit gathered in enemiesAval. The red outlines
                         // are cleared only after the skill has been used.
-                        skillScript.UseSkill((int)selectedSkill[selectedSkill.Length - 1] - 48, enemiesAval.ToArray(), pairTimeline);
+                        skillScript.UseSkill(selectedSkill[selectedSkill.Length - 1] - 48, enemiesAval.ToArray(), pairTimeline);
                         if(alliesAval.Count > 0){
                             alliesAval[selectedAlly].GetComponent<UnitController>().hasActed -= 1;
                             if (alliesAval[selectedAlly].GetComponent<UnitController>().hasMoved <= 0 && alliesAval[selectedAlly].GetComponent<UnitController>().hasActed <= 0) {
@@ -685,7 +685,7 @@ public class ActionController : MonoBehaviour
                         GameObject.Find("RightArrow").transform.position = new Vector3(-1000, 0, 0);
                         // For a summon, enemiesAval holds candidate tiles rather than units. The
                         // tile in focus is passed as the target.
-                        skillScript.UseSkill((int)selectedSkill[selectedSkill.Length - 1] - 48, new GameObject[1] { enemiesAval[selectedEnemy]}, pairTimeline);
+                        skillScript.UseSkill(selectedSkill[selectedSkill.Length - 1] - 48, new GameObject[1] { enemiesAval[selectedEnemy]}, pairTimeline);
                         if(alliesAval.Count > 0){
                             alliesAval[selectedAlly].GetComponent<UnitController>().hasActed -= 1;
                             if (alliesAval[selectedAlly].GetComponent<UnitController>().hasMoved <= 0 && alliesAval[selectedAlly].GetComponent<UnitController>().hasActed <= 0) {
@@ -918,7 +918,7 @@ public class ActionController : MonoBehaviour
                 selected.transform.Find("Outline").GetComponent<SpriteRenderer>().color = new Color(104f/255f, 197f/255f, 243f/255f);
                 enemiesAval.Add(selected);
             }else if (type == "other"){
-                enemiesAval = checkTarget(acting.actives[(int)selectedSkill[selectedSkill.Length - 1] - 48].range, selected, "Unit");
+                enemiesAval = checkTarget(acting.actives[selectedSkill[selectedSkill.Length - 1] - 48].range, selected, "Unit");
                 // With no unit in range, selectedSkill goes back to null, which leaves the skill
                 // menu state in act 5 open.
                 if(enemiesAval.Count == 0){
@@ -940,7 +940,7 @@ public class ActionController : MonoBehaviour
                     }
                 }
             }else{
-                enemiesAval = checkTarget(acting.actives[(int)selectedSkill[selectedSkill.Length - 1] - 48].range, selected, "Unit");
+                enemiesAval = checkTarget(acting.actives[selectedSkill[selectedSkill.Length - 1] - 48].range, selected, "Unit");
                 enemiesAval.Add(selected);
                 foreach(GameObject enemy in enemiesAval){
                     enemy.transform.Find("Outline").GetComponent<SpriteRenderer>().color = new Color(104f/255f, 197f/255f, 243f/255f);
@@ -948,7 +948,7 @@ public class ActionController : MonoBehaviour
             }
         }else if(selectedSkill.Substring(0, selectedSkill.Length - 1) == "targeted"){
             //spell targeted
-            if(acting.actives[(int)selectedSkill[selectedSkill.Length - 1] - 48].name == "Magic Missile"){
+            if(acting.actives[selectedSkill[selectedSkill.Length - 1] - 48].name == "Magic Missile"){
                 atkScript.AttackAction(false);
             }else{
                 atkScript.AttackAction();
@@ -956,7 +956,7 @@ public class ActionController : MonoBehaviour
             
             act = 5;
         }else if(selectedSkill.Substring(0,selectedSkill.Length -1 ) == "summon"){
-            enemiesAval = checkTarget(acting.actives[(int)selectedSkill[selectedSkill.Length - 1] - 48].range,selected, "Tile");
+            enemiesAval = checkTarget(acting.actives[selectedSkill[selectedSkill.Length - 1] - 48].range,selected, "Tile");
             GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
             GameObject[] allies = GameObject.FindGameObjectsWithTag("Unit");
             GameObject[] tiles = GameObject.FindGameObjectsWithTag("Tile");
@@ -1003,7 +1003,7 @@ public class ActionController : MonoBehaviour
         }else{
             // Any other type is treated as an area attack on every "Enemy" in range, marked in
             // red.
-            enemiesAval = checkTarget(acting.actives[(int)selectedSkill[selectedSkill.Length - 1] - 48].range, selected, "Enemy");
+            enemiesAval = checkTarget(acting.actives[selectedSkill[selectedSkill.Length - 1] - 48].range, selected, "Enemy");
             foreach(GameObject enemy in enemiesAval){
                 enemy.transform.Find("Outline").GetComponent<SpriteRenderer>().color = Color.red;
             }
@@ -1114,8 +1114,7 @@ public class ActionController : MonoBehaviour
     /// and unknown timelines change nothing.
     /// </summary>
     public UnitController applyBuffs(UnitController selected, string timeline, float pros, float cons) {
-        UnitController buffed = new UnitController();
-        buffed = selected;
+        UnitController buffed = selected;
         switch(timeline){
             //Tribal
             case "tribal":
@@ -1149,8 +1148,7 @@ public class ActionController : MonoBehaviour
     /// 1.5 = 10. Float rounding can leave small differences.
     /// </summary>
     public UnitController removeBuffs(UnitController selected, string timeline, float pros, float cons) {
-        UnitController buffed = new UnitController();
-        buffed = selected;
+        UnitController buffed = selected;
         switch(timeline){
             //Tribal
             case "tribal":
@@ -1403,8 +1401,7 @@ public class ActionController : MonoBehaviour
     /// reach too. Each one appears only once.
     /// </summary>
     public List <GameObject> testSync(GameObject selected) {
-        List<GameObject> targets = new List<GameObject>();
-        targets = checkTarget(selected.GetComponent<UnitController>().range, selected, "Enemy");
+        List<GameObject> targets = checkTarget(selected.GetComponent<UnitController>().range, selected, "Enemy");
         List<GameObject> extraTargets = new List <GameObject>();
         List<GameObject> allies = new List <GameObject>();
         GameObject[] units = GameObject.FindGameObjectsWithTag("Unit");
