@@ -82,15 +82,15 @@ public class Attack
         int act = ac.getAct();
         float dist = Mathf.Round(Vector3.Distance(selected.transform.position, enemy.transform.position));
 
-        // The counter line shows only when act is still 2 from a prior call and the rounded
-        // distance is within the enemy's range.
+        // The counter line shows only for a plain attack, which sets act 2 before this call, and
+        // only when the rounded distance is within the enemy's range.
         if (act==2 && dist <= enemyUnit.range)
         {
-            str += "\nEnemy Damage: " + Mathf.Max(0, Mathf.Max(0, Mathf.Round(enemyUnit.damage * ((10 + elevB - elevA) / 10) - mDef - bonusA))).ToString();
+            str += "\nEnemy Damage: " + Mathf.Max(0, Mathf.Round(enemyUnit.damage * ((10 + elevB - elevA) / 10) - mDef - bonusA)).ToString();
         }
 
-        // updateAct(2) runs after the getAct check above, so the first preview never includes the
-        // counter line.
+        // A targeted skill calls this with act 5, so its preview has no counter line; AssistSkill
+        // sets act back to 5 afterwards.
         ac.updateAct(2);
         GameObject.Find("AttackScreen").GetComponent<TextMeshProUGUI>().text = str;
     }
