@@ -6,15 +6,15 @@ public class ActionSurge : Ability
 {
     public override void Activate(GameObject selected, GameObject[] targets, String timeline = "")
     {
-        UnitController tempCurrentUnit = selected.GetComponent<UnitController>();
+        UnitController unit = selected.GetComponent<UnitController>();
         // Changes the hasActed and hasMoved counters to grant extra actions and a move; the
         // caller's turn logic reads them.
-        tempCurrentUnit.hasActed += 2;
-        tempCurrentUnit.hasMoved++;
+        unit.hasActed += 2;
+        unit.hasMoved++;
 
         // No MP check here; currentMP can go negative if the caller allows casting without enough
         // mana.
-        tempCurrentUnit.currentMP -= manaCost;
+        unit.currentMP -= manaCost;
         floatText.GetComponent<TextMesh>().color = selected.transform.GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<UnityEngine.UI.Image>().color;
         floatText.GetComponent<TextMesh>().text = "-" + manaCost.ToString();
         Instantiate(floatText, selected.transform.position, Quaternion.identity, selected.transform);
@@ -22,40 +22,40 @@ public class ActionSurge : Ability
         switch (timeline)
         {
             case "tribal":
-                tempCurrentUnit.mDefense += 3;
+                unit.mDefense += 3;
                 // Self boost: each boostStat entry pairs with two boostNum entries, amount then
                 // duration in turns.
-                tempCurrentUnit.boostStat.Add("mDefense");
-                tempCurrentUnit.boostNum.Add(3f);
-                tempCurrentUnit.boostNum.Add(1f);
-                tempCurrentUnit.icons[3].SetActive(true);
+                unit.boostStat.Add("mDefense");
+                unit.boostNum.Add(3f);
+                unit.boostNum.Add(1f);
+                unit.icons[3].SetActive(true);
                 break;
             case "medieval":
-                tempCurrentUnit.mAttack += 3;
-                tempCurrentUnit.boostStat.Add("mAttack");
-                tempCurrentUnit.boostNum.Add(3f);
-                tempCurrentUnit.boostNum.Add(1f);
-                tempCurrentUnit.icons[1].SetActive(true);
+                unit.mAttack += 3;
+                unit.boostStat.Add("mAttack");
+                unit.boostNum.Add(3f);
+                unit.boostNum.Add(1f);
+                unit.icons[1].SetActive(true);
                 break;
             case "modern":
-                tempCurrentUnit.defense += 3;
-                tempCurrentUnit.boostStat.Add("defense");
-                tempCurrentUnit.boostNum.Add(3f);
-                tempCurrentUnit.boostNum.Add(1f);
-                tempCurrentUnit.icons[2].SetActive(true);
+                unit.defense += 3;
+                unit.boostStat.Add("defense");
+                unit.boostNum.Add(3f);
+                unit.boostNum.Add(1f);
+                unit.icons[2].SetActive(true);
                 break;
             case "future":
-                tempCurrentUnit.attack += 3;
-                tempCurrentUnit.boostStat.Add("attack");
-                tempCurrentUnit.boostNum.Add(3f);
-                tempCurrentUnit.boostNum.Add(1f);
-                tempCurrentUnit.icons[0].SetActive(true);
+                unit.attack += 3;
+                unit.boostStat.Add("attack");
+                unit.boostNum.Add(3f);
+                unit.boostNum.Add(1f);
+                unit.icons[0].SetActive(true);
                 break;
         }
 
-        tempCurrentUnit.updateHPMP();
+        unit.updateHPMP();
         // The colour argument is passed through to updateStats; FirstAid passes an empty string.
-        tempCurrentUnit.updateStats("blue");
+        unit.updateStats("blue");
 
         GameObject transition = GameObject.Find("TransitionScreen");
         AudioSource sound = transition.GetComponent<AudioSource>();

@@ -14,7 +14,7 @@ public class MagicMissile : Ability
         map.getDefenseBoost(selected.transform.position.x, selected.transform.position.y);
 
         // Terrain defense bonus of the target's tile, subtracted from damage like mDefense.
-        float formerDefenseBuff = map.getDefenseBoost(targets[0].transform.position.x, targets[0].transform.position.y);
+        float targetDefenseBoost = map.getDefenseBoost(targets[0].transform.position.x, targets[0].transform.position.y);
 
         float userElevation = map.getElevation(selected.transform.position.x, selected.transform.position.y);
         float targetElevation = map.getElevation(targets[0].transform.position.x, targets[0].transform.position.y);
@@ -23,9 +23,9 @@ public class MagicMissile : Ability
         // Each point of height above the target adds 10%: damage 10, user elevation 2, target 0
         // gives 10*1.5*1.2 = 18, minus mDefense 5 and tile boost 1 leaves 12. Max keeps the result
         // from healing the target.
-        targetUnit.currentHP -= Mathf.Max(0, Mathf.Round(userUnit.damage * 1.5f * ((10 + userElevation - targetElevation) / 10) - targetUnit.mDefense - formerDefenseBuff));
+        targetUnit.currentHP -= Mathf.Max(0, Mathf.Round(userUnit.damage * 1.5f * ((10 + userElevation - targetElevation) / 10) - targetUnit.mDefense - targetDefenseBoost));
         // Same expression as above, repeated so the floating text shows the exact HP removed.
-        numText += Mathf.Max(0, Mathf.Round(userUnit.damage * 1.5f * ((10 + userElevation - targetElevation) / 10) - targetUnit.mDefense - formerDefenseBuff)).ToString() + "\n";
+        numText += Mathf.Max(0, Mathf.Round(userUnit.damage * 1.5f * ((10 + userElevation - targetElevation) / 10) - targetUnit.mDefense - targetDefenseBoost)).ToString() + "\n";
 
         // Only starts the projectile; damage is already applied, not waited on.
         shootAnimation(targets[0]);
@@ -88,10 +88,10 @@ public class MagicMissile : Ability
     public void shootAnimation(GameObject target)
     {
         // Always uses the projectile of the object named "Marcus", whoever the caster is.
-        GameObject tempAnimation = GameObject.Find("Marcus").GetComponent<UnitController>().projectile;
-        tempAnimation.transform.position = GameObject.Find("Marcus").transform.position;
-        tempAnimation.SetActive(true);
-        tempAnimation.transform.localScale = new Vector3(0.75f, 0.75f, 1f); 
+        GameObject projectile = GameObject.Find("Marcus").GetComponent<UnitController>().projectile;
+        projectile.transform.position = GameObject.Find("Marcus").transform.position;
+        projectile.SetActive(true);
+        projectile.transform.localScale = new Vector3(0.75f, 0.75f, 1f); 
 
         // Sets where that projectile flies; UnitController moves it.
         GameObject.Find("Marcus").GetComponent<UnitController>().target = target.transform.position;
