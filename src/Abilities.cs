@@ -56,7 +56,6 @@ public class Cleave : Ability
         GameObject floatingText = GameObject.Find("GameManager").GetComponent<ActionController>().floatText;
         UnitController unit = selected.GetComponent<UnitController>();
         float elevA = map.getElevation(selected.transform.position.x, selected.transform.position.y);
-        float bonusA = map.getDefenseBoost(selected.transform.position.x, selected.transform.position.y);
 
         foreach (GameObject go in targets)
         {
@@ -158,7 +157,6 @@ public class CoverFire : Ability
         UnitController unit = selected.GetComponent<UnitController>();
         
         TileMap map = GameObject.Find("Map").GetComponent<TileMap>();
-        float bonusA = map.getDefenseBoost(selected.transform.position.x, selected.transform.position.y);
         float bonusB = map.getDefenseBoost(targets[0].transform.position.x, targets[0].transform.position.y);
         float elevA = map.getElevation(selected.transform.position.x, selected.transform.position.y);
         float elevB = map.getElevation(targets[0].transform.position.x, targets[0].transform.position.y);

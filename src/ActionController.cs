@@ -506,7 +506,6 @@ public class ActionController : MonoBehaviour
                                 UnitController enemy = enemiesAval[selectedEnemy].GetComponent<UnitController>();
                                 UnitController ally = selected.GetComponent<UnitController>();
                                 TileMap map_script = map.GetComponent<TileMap>();
-                                float tile_player = map_script.getDefenseBoost(selected.transform.position.x, selected.transform.position.y);
                                 float tile_enemy = map_script.getDefenseBoost(enemiesAval[selectedEnemy].transform.position.x, enemiesAval[selectedEnemy].transform.position.y);
                                 float elv_player = map_script.getElevation(selected.transform.position.x, selected.transform.position.y);
                                 float elv_enemy = map_script.getElevation(enemiesAval[selectedEnemy].transform.position.x, enemiesAval[selectedEnemy].transform.position.y);
@@ -543,7 +542,6 @@ public class ActionController : MonoBehaviour
                                 UnitController enemy = enemiesAval[selectedEnemy].GetComponent<UnitController>();
                                 UnitController ally = selected.GetComponent<UnitController>();
                                 TileMap map_script = map.GetComponent<TileMap>();
-                                float tile_player = map_script.getDefenseBoost(selected.transform.position.x, selected.transform.position.y);
                                 float tile_enemy = map_script.getDefenseBoost(enemiesAval[selectedEnemy].transform.position.x, enemiesAval[selectedEnemy].transform.position.y);
                                 float elv_player = map_script.getElevation(selected.transform.position.x, selected.transform.position.y);
                                 float elv_enemy = map_script.getElevation(enemiesAval[selectedEnemy].transform.position.x, enemiesAval[selectedEnemy].transform.position.y);
@@ -959,7 +957,6 @@ public class ActionController : MonoBehaviour
             enemiesAval = checkTarget(acting.actives[selectedSkill[selectedSkill.Length - 1] - 48].range,selected, "Tile");
             GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
             GameObject[] allies = GameObject.FindGameObjectsWithTag("Unit");
-            GameObject[] tiles = GameObject.FindGameObjectsWithTag("Tile");
             bool found = false;
             // Summon tiles are dropped when their movementCost is 8 or more or when any enemy or
             // ally stands on them. Every removal steps i back so that the next element, now at the
@@ -1198,7 +1195,6 @@ public class ActionController : MonoBehaviour
         float tile_ally;
         float elv_ally;
         GameObject player = cc.getSelected();
-        SpriteRenderer color = player.GetComponent<SpriteRenderer>();
         string s1 = "";
         string s2 = "";
         // Each member is buffed twice, attacks, then has both buffs removed in the same order.
@@ -1402,7 +1398,6 @@ public class ActionController : MonoBehaviour
     /// </summary>
     public List <GameObject> testSync(GameObject selected) {
         List<GameObject> targets = checkTarget(selected.GetComponent<UnitController>().range, selected, "Enemy");
-        List<GameObject> extraTargets = new List <GameObject>();
         List<GameObject> allies = new List <GameObject>();
         GameObject[] units = GameObject.FindGameObjectsWithTag("Unit");
         foreach (GameObject unit in units) {
@@ -1425,7 +1420,7 @@ public class ActionController : MonoBehaviour
     public List <GameObject> alliesToSync(GameObject selected, GameObject target){
         List <GameObject> allies = new List <GameObject>();
         GameObject[] units = GameObject.FindGameObjectsWithTag("Unit");
-        List <GameObject> enemies = new List <GameObject>();
+        List <GameObject> enemies;
         foreach(GameObject unit in units){
             enemies = checkTarget (unit.GetComponent<UnitController>().range, unit, "Enemy");
             if(unit != selected && unit.GetComponent<UnitController>().hasActed > 0 && enemies.Contains(target)){

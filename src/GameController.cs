@@ -361,10 +361,10 @@ public class GameController : MonoBehaviour {
                 // and text; the second copy below is set up the same way before it is spawned.
                 floatText.GetComponent<TextMesh>().color = target.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.GetComponent<Image>().color;
                 floatText.GetComponent<TextMesh>().text = attackTextEnemy;
-                GameObject go_enemy = Instantiate(floatText, target.transform.position, Quaternion.identity, target.transform);
+                Instantiate(floatText, target.transform.position, Quaternion.identity, target.transform);
                 floatText.GetComponent<TextMesh>().color = enemy.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.GetComponent<Image>().color;
                 floatText.GetComponent<TextMesh>().text = attackTextTarget;
-                GameObject go_target = Instantiate(floatText, enemy.transform.position, Quaternion.identity, enemy.transform);
+                Instantiate(floatText, enemy.transform.position, Quaternion.identity, enemy.transform);
                 yield return new WaitForSeconds(1);
             }  
         } 

@@ -10,9 +10,6 @@ public class MagicMissile : Ability
         UnitController userUnit = selected.GetComponent<UnitController>();
         TileMap map = GameObject.Find("Map").GetComponent<TileMap>();
 
-        // Result is unused; only the target's tile defense enters the damage.
-        map.getDefenseBoost(selected.transform.position.x, selected.transform.position.y);
-
         // Terrain defense bonus of the target's tile, subtracted from damage like mDefense.
         float targetDefenseBoost = map.getDefenseBoost(targets[0].transform.position.x, targets[0].transform.position.y);
 

@@ -20,11 +20,6 @@ public class Sync
     public void PairAction()
     {
         GameObject selected = cursor.GetComponent<CursorController>().getSelected();
-        UnitController unit = selected.GetComponent<UnitController>();
-        // The returned list is discarded here; the call is made only for whatever checkTarget does
-        // to the controller.
-        ac.checkTarget(unit.range, selected, "Enemy");
-
         foreach (GameObject go in GameObject.FindGameObjectsWithTag("Unit"))
         {
             // Units are told apart by name, so two units sharing a name would both be skipped.
@@ -66,7 +61,7 @@ public class Sync
         unit.updateHPMP();
 
         List<GameObject> enemies = ac.checkTarget(unit.range, selected, "Enemy");
-        List<GameObject> allySync = new List<GameObject>();
+        List<GameObject> allySync;
         bool added = false;
         foreach (GameObject go in enemies)
         {
