@@ -271,7 +271,7 @@ public class CSTScript : MonoBehaviour
         messages[currentMsg].SetActive(true);
 
         // Letters are drawn from consonants only. Repeats are possible.
-        string st = "BCDFGHJKLMNPQRSTVWXYZ";
+        string consonants = "BCDFGHJKLMNPQRSTVWXYZ";
         string sequence = "";
         int cycle = 0;
 
@@ -282,7 +282,7 @@ public class CSTScript : MonoBehaviour
         while (cycle < 6)
         {
 
-            sequence += st[Random.Range(0, st.Length)].ToString();
+            sequence += consonants[Random.Range(0, consonants.Length)].ToString();
 
             //Shows the letter to assess arithmetic operation
             textBox.GetComponent<TextMeshProUGUI>().text = sequence.Substring(sequence.Length - 1);

@@ -377,8 +377,8 @@ public class CursorController : MonoBehaviour
 
             }
 
-            GameObject b = GameObject.Find("Stats");
-            b.GetComponent<TextMeshProUGUI>().text = "<u><b>Unit Stats:</b></u>" +
+            GameObject textBox = GameObject.Find("Stats");
+            textBox.GetComponent<TextMeshProUGUI>().text = "<u><b>Unit Stats:</b></u>" +
                                                     "\n\nHP: " + ch.currentHP.ToString() + "/" + ch.HP.ToString() +
                                                     "\nMP: " + ch.currentMP.ToString() + "/" + ch.MP.ToString() +
                                                     "\nMight: " + ch.attack.ToString() +
@@ -388,18 +388,18 @@ public class CursorController : MonoBehaviour
                                                     "\nRange: " + ch.range.ToString() +
                                                     "\nMovement: " + ch.movement.ToString();
 
-            b = GameObject.Find("Skills");
-            b.GetComponent<TextMeshProUGUI>().text = "<u><b>Unit Details:</b></u>" +
+            textBox = GameObject.Find("Skills");
+            textBox.GetComponent<TextMeshProUGUI>().text = "<u><b>Unit Details:</b></u>" +
                                                     "\n\nName: " + ch.gameObject.name +
                                                     "\nTimeline: " + ch.timeline +
                                                     "\nDamage Type: " + ch.dmgTag +
                                                     "\n";
-            b.GetComponent<TextMeshProUGUI>().text += "\n<u><b>Unit Skills:</b></u>\n";
+            textBox.GetComponent<TextMeshProUGUI>().text += "\n<u><b>Unit Skills:</b></u>\n";
 
             // One block is appended per active skill, listing name, mana cost and description.
             foreach (Ability active in ch.actives)
             {
-                b.GetComponent<TextMeshProUGUI>().text += "\nName: " + active.name + "\nMana Cost: " + active.manaCost +
+                textBox.GetComponent<TextMeshProUGUI>().text += "\nName: " + active.name + "\nMana Cost: " + active.manaCost +
                                                               "\nDescription: " + active.description + "\n";
             }
 
