@@ -205,7 +205,7 @@ public class GameController : MonoBehaviour {
                 outline.color = Color.black;
             }
             SpriteRenderer render = unit.GetComponent<SpriteRenderer>();
-            render.color = new Color(1f, 1f, 1f, 1f);
+            render.color = Color.white;
             UnitController unitController = unit.GetComponent<UnitController>();
             unitController.previousPosition =  unit.transform.position;
             unitController.active = true;
