@@ -1420,9 +1420,8 @@ public class ActionController : MonoBehaviour
     public List <GameObject> alliesToSync(GameObject selected, GameObject target){
         List <GameObject> allies = new List <GameObject>();
         GameObject[] units = GameObject.FindGameObjectsWithTag("Unit");
-        List <GameObject> enemies;
         foreach(GameObject unit in units){
-            enemies = checkTarget (unit.GetComponent<UnitController>().range, unit, "Enemy");
+            List <GameObject> enemies = checkTarget (unit.GetComponent<UnitController>().range, unit, "Enemy");
             if(unit != selected && unit.GetComponent<UnitController>().hasActed > 0 && enemies.Contains(target)){
                 allies.Add(unit);
             }

@@ -61,13 +61,12 @@ public class Sync
         unit.updateHPMP();
 
         List<GameObject> enemies = ac.checkTarget(unit.range, selected, "Enemy");
-        List<GameObject> allySync;
         bool added = false;
         foreach (GameObject go in enemies)
         {
-            // allySync is replaced per enemy; only the first enemy with helpers supplies the ally
+            // allySync is fetched per enemy; only the first enemy with helpers supplies the ally
             // list, later ones only add the enemy.
-            allySync=ac.alliesToSync(selected, go);
+            List<GameObject> allySync = ac.alliesToSync(selected, go);
             if (allySync.Count > 0)
             {
                 ac.addEnemy(go);
